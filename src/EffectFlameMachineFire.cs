@@ -63,11 +63,11 @@ namespace BananaSplit
 
         public override void Render(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            // Additive blending is switched on only for this render and turned back off afterward.
-            BananaSplit.graphics.GraphicsDevice.RenderState.BlendFunction = BlendFunction.Add;
-            BananaSplit.graphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            // Additive blending is switched on only for this render and set back to the batch's
+            // blend state afterward.
+            BananaSplit.graphics.GraphicsDevice.BlendState = BlendState.Additive;
             base.Render(gameTime, spriteBatch);
-            BananaSplit.graphics.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            BananaSplit.graphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
         }
     }
 }

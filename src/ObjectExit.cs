@@ -1,4 +1,3 @@
-using Banana_Split;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -130,11 +130,11 @@ namespace BananaSplit
         public void Draw(GameTime gt, SpriteBatch sb)
         {
             // BG
-            sb.Draw(bgImage, new Vector2(0,0), Microsoft.Xna.Framework.Graphics.Color.White);
+            sb.Draw(bgImage, new Vector2(0,0), Color.White);
 
             // Text
-            sb.DrawString(font, "Resume Game", new Vector2(640,575) - (resumeTextSize/2), Microsoft.Xna.Framework.Graphics.Color.Black);
-            sb.DrawString(font, "Quit To Main Menu", new Vector2(640,625) - (quitTextSize/2), Microsoft.Xna.Framework.Graphics.Color.Black);
+            sb.DrawString(font, "Resume Game", new Vector2(640,575) - (resumeTextSize/2), Color.Black);
+            sb.DrawString(font, "Quit To Main Menu", new Vector2(640,625) - (quitTextSize/2), Color.Black);
 
             Vector2 left = Vector2.Zero, right = Vector2.Zero;
             switch (currentSelection)
@@ -154,8 +154,8 @@ namespace BananaSplit
                 } break;
             }
 
-            sb.Draw(cursor, left, Microsoft.Xna.Framework.Graphics.Color.White);
-            sb.Draw(cursor, right, Microsoft.Xna.Framework.Graphics.Color.White);
+            sb.Draw(cursor, left, Color.White);
+            sb.Draw(cursor, right, Color.White);
         }
 
 

@@ -8,7 +8,7 @@ namespace BananaSplit
         /// <summary>
         /// Stages of the splash screen, shown in this order.
         /// </summary>
-        Logo,
+        Notice,
         Boss,
         EndSplash
     }
