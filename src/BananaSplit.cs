@@ -38,7 +38,13 @@ namespace BananaSplit
         private GameOver gameOver;
         private OptionsMenu optionsMenu;
         private Credits credits;
+        private Editor editor;
         private SpriteFont font;
+
+        /// <summary>
+        /// Set before Run to start the level editor in place of the splash and menus.
+        /// </summary>
+        public bool editorMode = false;
 
         private Cue menuMusic = null;
         private Cue gameMusic = null;
@@ -96,6 +102,13 @@ namespace BananaSplit
             gameOver.Initialize();
             optionsMenu.Initialize();
             credits.Initialize();
+
+            if (editorMode)
+            {
+                editor = new Editor(this, Services);
+                editor.Initialize();
+                gameState = EGameState.EDITOR;
+            }
 
             // The profile component is created here, so PlayerProfile.instance exists only after
             // this call; the update methods rely on it.
@@ -301,6 +314,11 @@ namespace BananaSplit
                             this.UpdateGameOver(gameTime);
                             break;
                         }
+                    case EGameState.EDITOR:
+                        {
+                            this.editor.Update(gameTime);
+                            break;
+                        }
                     default:
                         break;
                 }
@@ -495,16 +513,15 @@ namespace BananaSplit
                         }
                     case EPauseMenuItems.Quit:
                         {
-                            // Quitting from pause resets bananas and lives to the starting values
-                            // of 0 and 4 before returning to the menu.
+                            // Quitting from pause resets the stats, the level-start snapshot and the
+                            // level, as completing the game does, before returning to the menu.
                             this.menu.levelSelection = ConvertLevelIndex(PlayerProfile.instance.lastSavePoint);
                             this.manPause = false;
                             this.quitToMenu = true;
                             this.world.Quit();
                             this.world.Dispose();
                             this.world = null;
-                            PlayerProfile.instance.noOfBananas = 0;
-                            PlayerProfile.instance.noOfLives = 4;
+                            PlayerProfile.instance.ResetAll();
                             this.menuMusic = SoundManager.instance.PlaySound("MenuMusic");
                             if (this.gameMusic != null)
                             {
@@ -727,6 +744,11 @@ namespace BananaSplit
                 case EGameState.GAMEOVER:
                     {
                         DrawGameOver(gameTime);
+                        break;
+                    }
+                case EGameState.EDITOR:
+                    {
+                        this.editor.Draw(gameTime, this.spriteBatch);
                         break;
                     }
                 default:

@@ -176,6 +176,7 @@ namespace BananaSplit
             isFinished = false;
             creditsComplete = false;
             creditPos = 530;
+            endAlpha = 0;
         }
         public override void Update(GameTime gameTime)
         {

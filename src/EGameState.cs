@@ -13,6 +13,7 @@ namespace BananaSplit
         OPTIONS,
         GAME,
         CREDITS,
-        GAMEOVER
+        GAMEOVER,
+        EDITOR
     }
 }

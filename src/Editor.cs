@@ -262,12 +262,13 @@ namespace BananaSplit
                         {
                             if (placingEnts && !this.drawEntPalette)
                             {
-                                // Entity 7 is a trigger: the click only stores the mouse position,
-                                // and TextCallback later uses it as the trigger's position.
+                                // Entity 7 is a trigger: the click stores the mouse position and
+                                // asks for the text; TextCallback then places the trigger there.
                                 if (this.currentEntityTileIndex == 7)
                                 {
                                     this.storedMouseX = inputHandler.GetMouseX();
                                     this.storedMouseY = inputHandler.GetMouseY();
+                                    Guide.BeginShowKeyboardInput(inputHandler.playerIndex, "Trigger", "The text this trigger shows", "", TextCallback, null);
                                 }
                                 else if (this.snapToGrid == false)
                                 {

@@ -88,11 +88,12 @@ namespace BananaSplit
                 this.velocity.X = 0;
             }
 
-            // Set by a sugar cube hit from above in HandleEntityCollisions; it blocks movement
-            // until cleared.
+            // Set by a sugar cube touch in HandleEntityCollisions; it stops the crumpet for this
+            // frame and is then cleared, as the milks clear it when their wait ends.
             if (collision)
             {
                 velocity.X = 0;
+                collision = false;
             }
 
             if (this.Velocity.X != 0)

@@ -41,6 +41,19 @@ namespace BananaSplit
             playerIndex = index;
         }
 
+        /// <summary>
+        /// Reads the states once, so the game's first Update, which runs before this component's,
+        /// already sees the controller connected.
+        /// </summary>
+        public override void Initialize()
+        {
+            padState = GamePad.GetState(playerIndex);
+            keyState = Keyboard.GetState();
+            mouseState = Mouse.GetState();
+
+            base.Initialize();
+        }
+
         public override void Update(GameTime gameTime)
         {
             prevPadState = padState;

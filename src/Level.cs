@@ -635,9 +635,15 @@ namespace BananaSplit
 
         public Vector2 GetPlayerPos()
         {
-            // This assumes the player is the last entity. GetPlayerPosition searches by type
-            // instead.
-            return entities[entities.Count - 1].Position;
+            // Found by type, since the triggers are added after the player; unlike
+            // GetPlayerPosition it still gives the position while the player dies.
+            foreach (Entity i in entities)
+            {
+                if (i.EntityType == EntityType.Player)
+                    return i.Position;
+            }
+
+            return Vector2.Zero;
         }
 
         /// <summary>

@@ -242,8 +242,8 @@ namespace BananaSplit
             else
             {
 
-                // Standing on a trigger turns off the B-hold reset. onTrigger is never cleared in
-                // this class, so once it is set the check stays off.
+                // Standing on a trigger turns off the B-hold reset. The collision pass sets onTrigger
+                // while the player overlaps a trigger, and it is cleared with the per-frame flags.
                 if (!onTrigger)
                 {
                     if (inputState.IsPadButtonDown(PadButtons.B))
@@ -381,6 +381,7 @@ namespace BananaSplit
                 isDoubleBouncing = false;
                 isPushing = false;
                 tileCollision = true;
+                onTrigger = false;
             }
 
             landEffect.Update(gameTime, position + new Vector2(-8, 0));
@@ -907,7 +908,8 @@ namespace BananaSplit
                         }
                         else if (obj.GetObjectType() == ObjectType.Trigger)
                         {
-                            onTrigger = true;
+                            if (RectangleExtensions.GetIntersectionDepth(playerBounds, obj.BoundingRectangle) != Vector2.Zero)
+                                onTrigger = true;
                         }
                         break;
                 }

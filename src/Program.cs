@@ -10,6 +10,8 @@ namespace BananaSplit
         {
             using (BananaSplit game = new BananaSplit())
             {
+                // "editor" on the command line starts the level editor in place of the game.
+                game.editorMode = System.Array.IndexOf(args, "editor") >= 0;
                 game.Run();
             }
         }
