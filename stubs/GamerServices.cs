@@ -190,7 +190,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
             GuideResult result = new GuideResult(callback, state);
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BananaSplit");
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BananaSplit");
             result.Complete(new StorageDevice(folder));
             return result;
         }
