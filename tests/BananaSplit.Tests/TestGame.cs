@@ -91,7 +91,8 @@ namespace BananaSplit.Tests
             Set(this, "world", world);
             Set(this, "gameState", EGameState.GAME);
             Set(this, "gameMusic", SoundManager.instance.PlaySound("GameMusic"));
-            Step(30);
+            // The fade out, the load and the fade back in.
+            Step(40);
             return world;
         }
 
