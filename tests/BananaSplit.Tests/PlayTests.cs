@@ -88,6 +88,25 @@ namespace BananaSplit.Tests
         }
 
         [Fact]
+        public void LosingTheLastLifeShowsGameOverThenTheMenu()
+        {
+            using (TestGame game = new TestGame())
+            {
+                World world = game.Play(0);
+                PlayerProfile.instance.noOfLives = 0;
+                TestGame.PlayerOf(TestGame.LevelOf(world)).Die();
+                game.Step(60 * 4);
+                Assert.Equal(EGameState.GAMEOVER, game.Get<EGameState>("gameState"));
+
+                game.Step(60 * 3);
+                game.Press("a");
+                game.Step();
+                Assert.Equal(EGameState.MENU, game.Get<EGameState>("gameState"));
+                Assert.Equal(4, PlayerProfile.instance.noOfLives);
+            }
+        }
+
+        [Fact]
         public void SavedTilesAndEntitiesLoadBackTheSame()
         {
             using (TestGame game = new TestGame())

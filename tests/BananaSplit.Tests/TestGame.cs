@@ -21,16 +21,12 @@ namespace BananaSplit.Tests
         private TimeSpan total;
         private string window;
 
-        static TestGame()
-        {
-            // Saves go to a folder of the test run's own, not the user's.
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "BananaSplitTests" + Environment.ProcessId));
-        }
-
         private static int count;
 
         public TestGame(bool editor = false)
         {
+            // Each game saves to a folder of its own, not the user's.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "BananaSplitTests", Guid.NewGuid().ToString()));
             editorMode = editor;
             RunOneFrame();
             Window.Title = "BananaSplitTest" + (++count);
