@@ -60,7 +60,7 @@ namespace BananaSplit
                 if (timer >= 1500)
                     firstHalf = false;
 
-                if (timer <= 0.0f)
+                if (!firstHalf && timer <= 0.0f)
                 {
                     firstHalf = true;
                     timer = 0.0f;
@@ -77,7 +77,7 @@ namespace BananaSplit
                 if (timer >= 1500)
                     firstHalf = false;
 
-                if (timer <= 0.0f)
+                if (!firstHalf && timer <= 0.0f)
                 {
                     firstHalf = true;
                     timer = 0.0f;

@@ -13,8 +13,8 @@ using Xunit;
 namespace BananaSplit.Tests
 {
     /// <summary>
-    /// The game as Program.Main builds it, initialised by one real frame and then stepped at
-    /// 60 frames a second of game time.
+    /// The game as Program.Main builds it, started as Game.Run starts it and then stepped at 60
+    /// frames a second of game time.
     /// </summary>
     internal sealed class TestGame : global::BananaSplit.BananaSplit
     {
@@ -28,7 +28,9 @@ namespace BananaSplit.Tests
             // Each game saves to a folder of its own, not the user's.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "BananaSplitTests", Guid.NewGuid().ToString()));
             editorMode = editor;
-            RunOneFrame();
+            // As Game.Run starts: the initialisation, then one Update of zero time.
+            typeof(Game).GetMethod("DoInitialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+            Update(new GameTime());
             Window.Title = "BananaSplitTest" + (++count);
         }
 
