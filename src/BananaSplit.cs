@@ -517,6 +517,10 @@ namespace BananaSplit
                             // level, as completing the game does, before returning to the menu.
                             this.menu.levelSelection = ConvertLevelIndex(PlayerProfile.instance.lastSavePoint);
                             this.manPause = false;
+                            // A lost controller also pauses the menu, options and credits, where
+                            // there is no world; there Quit only ends the pause.
+                            if (this.world == null)
+                                break;
                             this.quitToMenu = true;
                             this.world.Quit();
                             this.world.Dispose();

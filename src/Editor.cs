@@ -352,11 +352,11 @@ namespace BananaSplit
         {
             string returnValue = "";
 
-            // An empty result is ignored. The trigger goes into both the live level and the store,
-            // so it shows at once and is saved on S.
+            // An empty or cancelled (null) result is ignored. The trigger goes into both the live
+            // level and the store, so it shows at once and is saved on S.
             returnValue = Guide.EndShowKeyboardInput(result);
 
-            if (returnValue != "")
+            if (!string.IsNullOrEmpty(returnValue))
             {
                 level.AddTrigger(storedMouseX, storedMouseY, returnValue);
                 triggerStore.AddTrigger(storedMouseX, storedMouseY, returnValue, levelIndex);

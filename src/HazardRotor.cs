@@ -53,9 +53,9 @@ namespace BananaSplit
                         float absoluteDepthX = Math.Abs(depth.X);
                         float absoluteDepthY = Math.Abs(depth.Y);
 
-                        // Grazes up to 10 horizontally and 20 vertically are forgiven, so touching
+                        // Grazes up to 10 horizontally or 20 vertically are forgiven, so touching
                         // the sprite's edge is not fatal.
-                        if (absoluteDepthX > 10 || absoluteDepthY > 20)
+                        if (absoluteDepthX > 10 && absoluteDepthY > 20)
                         {
                             player.Die();
                         }

@@ -78,8 +78,9 @@ namespace BananaSplit
                 {
                     pressA = true; //can press A to continue
 
-                    // endLevel only becomes true after the whole message is showing.
-                    if (InputState.instance.IsPadButtonDown(PadButtons.A))
+                    // endLevel only becomes true after the whole message is showing, and only while
+                    // the player is in the trigger and the text is drawn.
+                    if (drawText && InputState.instance.IsPadButtonDown(PadButtons.A))
                     {
                         endLevel = true;
                     }

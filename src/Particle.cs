@@ -80,7 +80,7 @@ namespace BananaSplit
             // Particles with zero velocity are never drawn.
             if (isAlive && velocity != Vector2.Zero)
             {
-                spriteBatch.Draw(texture, position, null, colour, MathHelper.ToRadians(rotation), new Vector2(texture.Height / 2f, texture.Width / 2f), 1f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(texture, position, null, colour, MathHelper.ToRadians(rotation), new Vector2(texture.Width / 2f, texture.Height / 2f), 1f, SpriteEffects.None, 0f);
             }
         }
     }

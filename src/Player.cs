@@ -819,10 +819,10 @@ namespace BananaSplit
                             // Resolve the collision along the shallow axis.
                             if (absDepthY < absDepthX)
                             {
-                                // Uses >= here, the reverse of the tile test. A stomp counts when
-                                // the previous bottom was at or below the enemy top, and vertical
-                                // overlap must be the shallow axis.
-                                if (previousBottom >= enemy.BoundingRectangle.Top)
+                                // previousBottom already holds this frame's bottom, so the side is
+                                // told by the depth: a stomp counts when the player is above the
+                                // enemy (depth.Y < 0), and vertical overlap must be the shallow axis.
+                                if (depth.Y < 0)
                                 {
                                     previouslyOnGround = true;
                                 }

@@ -127,7 +127,7 @@ namespace BananaSplit
                             if (storageDevice.IsConnected)
                             {
                                 //Open the container.
-                                StorageContainer container = storageDevice.OpenContainer("Banana Split Save Data");
+                                using StorageContainer container = storageDevice.OpenContainer("Banana Split Save Data");
 
                                 //Get the player stats save file.
                                 string path = Path.Combine(container.Path, "profile.bss");
@@ -136,7 +136,7 @@ namespace BananaSplit
                                 if (File.Exists(path))
                                 {
                                     //Load the save file.
-                                    FileStream stream = File.Open(path, FileMode.Open);
+                                    using FileStream stream = File.Open(path, FileMode.Open);
                                     XmlSerializer serializer = new XmlSerializer(typeof(SaveFile));
                                     SaveFile load = (SaveFile)serializer.Deserialize(stream);
 
@@ -213,14 +213,14 @@ namespace BananaSplit
                         if (storageDevice.IsConnected)
                         {
                             //Open the container.
-                            StorageContainer container =
+                            using StorageContainer container =
                                 storageDevice.OpenContainer("Banana Split Save Data");
 
                             //Save the player stats.
                             string path = Path.Combine(container.Path, "profile.bss");
 
                             //Write the stream.
-                            FileStream stream = File.Open(path, FileMode.Create);
+                            using FileStream stream = File.Open(path, FileMode.Create);
                             XmlSerializer serializer = new XmlSerializer(typeof(SaveFile));
                             serializer.Serialize(stream, file);
                             stream.Close();

@@ -144,11 +144,12 @@ namespace BananaSplit
                         }
 
                         // Update returning false marks the level as ended, so the fade then loads
-                        // the next one.
+                        // the next one; an end during the fade-in fades out again from there.
                         if (!level.Update(gameTime))
                         {
                             nextLevel = true;
                             transition = true;
+                            faded = false;
                         }
 
                         #endregion

@@ -8,7 +8,7 @@ using Xunit;
 namespace BananaSplit.Tests
 {
     /// <summary>
-    /// The rules that the mends of issue 9 restore.
+    /// The rules that the mends of issues 9 and 13 restore.
     /// </summary>
     public class FaultTests
     {
@@ -116,6 +116,130 @@ namespace BananaSplit.Tests
                 game.Press("c");
                 Assert.Equal(EGameState.CREDITS, game.Get<EGameState>("gameState"));
                 Assert.Equal(0f, TestGame.Get<float>(credits, "endAlpha"));
+            }
+        }
+
+        private static readonly TimeSpan Frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+
+        private static Level LevelWith(TestGame game, int entityIndex, out Entity entity)
+        {
+            Level level = new Level(game.Services, Path.Combine(StorageContainer.TitleLocation, "Content/Levels/1.lvl"), 1);
+            level.AddEntity(600, 400, entityIndex, -1, 0f);
+            entity = TestGame.Entities(level).Last();
+            return level;
+        }
+
+        [Fact]
+        public void QuitInTheLostControllerPauseOutsidePlayLeavesTheOptionsRunning()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.StartAtMenu();
+                game.Press("Down");
+                game.Press("Down");
+                game.Press("a");
+                Assert.Equal(EGameState.OPTIONS, game.Get<EGameState>("gameState"));
+
+                // The bound controller goes away and comes back; the pause it left is not drawn.
+                InputState.instance.SetPlayerIndex(PlayerIndex.Two);
+                game.Step(2);
+                Assert.True(game.pause);
+                InputState.instance.SetPlayerIndex(PlayerIndex.One);
+                game.Press("Down");
+                game.Press("a");
+                game.Step(2);
+
+                Assert.Equal(EGameState.OPTIONS, game.Get<EGameState>("gameState"));
+                Assert.False(game.pause);
+            }
+        }
+
+        [Fact]
+        public void RotorForgivesASideGrazeButNotAHit()
+        {
+            using (TestGame game = new TestGame())
+            {
+                Entity rotor;
+                Level level = LevelWith(game, 21, out rotor);
+                Player player = TestGame.PlayerOf(level);
+                Rectangle r = ((HazardRotor)rotor).BoundingRectangle;
+
+                // 5 pixels into the rotor's right side, level with it.
+                player.Position = new Vector2(r.Right + 14, r.Bottom + 30);
+                level.Update(new GameTime(Frame, Frame));
+                Assert.False(player.Dying);
+
+                player.Position = new Vector2(r.Center.X, r.Bottom + 30);
+                level.Update(new GameTime(Frame * 2, Frame));
+                Assert.True(player.Dying);
+            }
+        }
+
+        [Fact]
+        public void MilkIsStompedFromAboveButNotFromBelow()
+        {
+            using (TestGame game = new TestGame())
+            {
+                Entity milk;
+                Level level = LevelWith(game, 2, out milk);
+                Player player = TestGame.PlayerOf(level);
+                Rectangle m = ((Enemy)milk).BoundingRectangle;
+
+                // The player's head 5 pixels into the milk's bottom, as a jump up into it.
+                player.Position = new Vector2(m.Center.X, m.Bottom + 85);
+                level.Update(new GameTime(Frame, Frame));
+                Assert.False(milk.Dying);
+
+                m = ((Enemy)milk).BoundingRectangle;
+                player.Position = new Vector2(m.Center.X, m.Top + 5);
+                level.Update(new GameTime(Frame * 2, Frame));
+                Assert.True(milk.Dying);
+            }
+        }
+
+        [Fact]
+        public void ALevelThatEndsWhileFadingInStillLoadsTheNext()
+        {
+            using (TestGame game = new TestGame())
+            {
+                World world = game.Play(0);
+                TestGame.LevelOf(world).EndLevel();
+                game.Step(20);
+                Assert.Equal(1, TestGame.Get<int>(world, "levelIndex"));
+                Assert.True(TestGame.Get<bool>(world, "faded"));
+
+                TestGame.LevelOf(world).EndLevel();
+                game.Step(60);
+                Assert.Equal(2, TestGame.Get<int>(world, "levelIndex"));
+            }
+        }
+
+        [Fact]
+        public void APressWhileTheTriggerTextIsHiddenDoesNotEndTheLevel()
+        {
+            using (TestGame game = new TestGame())
+            {
+                World world = game.Play(10);
+                Level level = TestGame.LevelOf(world);
+                Player player = TestGame.PlayerOf(level);
+                ObjectTrigger trigger = (ObjectTrigger)TestGame.Entities(level).Single(e => e is ObjectTrigger);
+
+                // A held while the player's feet are just inside the trigger's top as its text
+                // types out.
+                game.Xdo("keydown a");
+                for (int i = 0; i < 60 * 6; i++)
+                {
+                    player.Position = new Vector2(trigger.Position.X, trigger.BoundingRectangle.Top + 4);
+                    player.Velocity = Vector2.Zero;
+                    game.Step();
+                }
+                game.Xdo("keyup a");
+
+                // Landing in it shows the text and waits for A.
+                player.Position = trigger.Position;
+                game.Step(60);
+                Assert.Same(level, TestGame.LevelOf(world));
+                Assert.True(TestGame.Get<bool>(trigger, "drawText"));
             }
         }
     }
