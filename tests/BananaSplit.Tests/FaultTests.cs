@@ -12,6 +12,8 @@ namespace BananaSplit.Tests
     /// </summary>
     public class FaultTests
     {
+        private static readonly TimeSpan Frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+
         [Fact]
         public void HoldingBResetsALevelThatHoldsATrigger()
         {
@@ -83,11 +85,10 @@ namespace BananaSplit.Tests
                 level.AddEntity(740, 659, 1, -1, 0f);
                 TestGame.PlayerOf(level).Position = new Vector2(1000, 659);
 
-                TimeSpan frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-                level.Update(new GameTime(frame, frame));
+                level.Update(new GameTime(Frame, Frame));
                 float touched = crumpet.Position.X;
                 for (int i = 2; i < 30; i++)
-                    level.Update(new GameTime(frame * i, frame));
+                    level.Update(new GameTime(Frame * i, Frame));
 
                 Assert.True(crumpet.Position.X > touched + 20);
             }
@@ -118,8 +119,6 @@ namespace BananaSplit.Tests
                 Assert.Equal(0f, TestGame.Get<float>(credits, "endAlpha"));
             }
         }
-
-        private static readonly TimeSpan Frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
 
         private static Level LevelWith(TestGame game, int entityIndex, out Entity entity)
         {
