@@ -34,18 +34,12 @@ namespace BananaSplit
         public virtual void Initialise()
         {
             //set up our local bounds that we'll use for collisions
-
-            // 获取 size 的宽度和高度
-            int xx = (int)size.X;
-            int yy = (int)size.Y;
-            int w = xx;
-
-            // 获取 position 的 x 和 y 分量
-            int x = (int)position.X;
-            int h = yy;
-            int y = (int)position.Y;
+            int width = (int)size.X;
+            int left = (int)position.X;
+            int height = (int)size.Y;
+            int top = (int)position.Y;
             // As in Object, the spawn position becomes the offset of the collision box.
-            this.localBounds = new Rectangle(x, y, w, h);
+            this.localBounds = new Rectangle(left, top, width, height);
 
             //entity type
             this.entityType = EntityType.Hazard;

@@ -70,19 +70,13 @@ namespace BananaSplit
             // This objects entity type is a player
             this.entityType = EntityType.Object;
 
-            // The position
-            Vector2 position = this.position;
-
-            //获取 position 的 x 和 y 分量
-            int xx = (int)size.X;
             // localBounds takes the spawn position as its offset, so with a nonzero spawn position
             // the collision box is shifted away from the sprite by that amount.
-            int yy = (int)size.Y;
-            int w = xx;
-            int x = (int)position.X;
-            int h = yy;
-            int y = (int)position.Y;
-            this.localBounds = new Rectangle(x, y, w, h);
+            int width = (int)size.X;
+            int left = (int)position.X;
+            int height = (int)size.Y;
+            int top = (int)position.Y;
+            this.localBounds = new Rectangle(left, top, width, height);
 
             // animManager must already exist here or this throws; ObjectTrigger sets up idle
             // before calling this.
@@ -124,8 +118,6 @@ namespace BananaSplit
             {
                 // Base velocity is a combination of horizontal movement control and
                 // acceleration downward due to gravity.
-
-                // 应用垂直方向上的速度，受到重力影响
                 this.velocity.Y = MathHelper.Clamp(this.velocity.Y + GravityAcceleration * elapsed, -600, MaxFallSpeed);
             }
 
@@ -184,7 +176,6 @@ namespace BananaSplit
                 // Get the player's bounding rectangle and find neighboring tiles.
                 Rectangle bounds = BoundingRectangle;
 
-                // 获取对象所在的瓷砖坐标
                 int leftTile = (int)Math.Floor((float)bounds.Left / (int)this.Level.GetTileSize().X);
                 // Ceiling minus one leaves out the tile the right edge only touches: with 64-pixel
                 // tiles and Right = 128, rightTile is 1, not 2.
@@ -192,10 +183,8 @@ namespace BananaSplit
                 int topTile = (int)Math.Floor((float)bounds.Top / (int)this.Level.GetTileSize().Y);
                 int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / (int)this.Level.GetTileSize().Y)) - 1;
 
-                // 初始化 isOnGround 为 false
+                // Reset flag to search for ground collision.
                 this.isOnGround = false;
-
-                // Reset flag to search for ground collision. 
 
                 // For each potentially colliding tile...
                 for (int y = topTile; y <= bottomTile; y++)
@@ -203,21 +192,18 @@ namespace BananaSplit
                     for (int x = leftTile; x <= rightTile; x++)
                     {
                         // Determine collision depth (with direction) and magnitude.
-                        bool collision;
                         // Tile indices can be negative or past the map edge at the borders;
                         // Level.GetCollision has to accept them.
-                        collision = this.Level.GetCollision(x, y);
+                        bool collision = this.Level.GetCollision(x, y);
 
                         if (collision)
                         {
                             Rectangle tileBounds = Level.GetBounds(x, y);
 
-                            // 计算与其它矩形物体的相交深度（包括水平深度和垂直深度）
                             Vector2 depth = bounds.GetIntersectionDepth(tileBounds);
                             // A zero depth means the rectangles only touch, so nothing is pushed.
                             if (depth != Vector2.Zero)
                             {
-                                // 计算水平深度和垂直深度的绝对值
                                 float absDepthX = Math.Abs(depth.X);
                                 float absDepthY = Math.Abs(depth.Y);
 

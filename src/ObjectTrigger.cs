@@ -136,8 +136,7 @@ namespace BananaSplit
                         // so touching from the side does nothing.
                         if (absDepthY > absDepthX)
                         {
-                            //意思是如果玩家掉到了圈圈中间，就弹出一句话并且停止
-
+                            //The player is inside the trigger: show the text and hold them still.
                             player.Freeze(true);
                             drawText = true;
 
