@@ -440,8 +440,6 @@ namespace BananaSplit
                 PlayerProfile.instance.gamer.Presence.PresenceMode = GamerPresenceMode.GameOver;
             }
 
-            float elapsedGT = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             this.gameOver.Update(gameTime);
             // Leaving game over reselects the level from the last save point, so the level-select
             // entry starts where the player last saved.

@@ -142,8 +142,6 @@ namespace BananaSplit
         {
             Rectangle bounds = BoundingRectangle;
 
-            double ms = gameTime.ElapsedGameTime.TotalMilliseconds;
-
             switch (other.EntityType)
             {
                 //Check collision with the player

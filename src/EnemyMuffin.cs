@@ -103,7 +103,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = this.BoundingRectangle;
-            double elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
             switch (other.EntityType)
             {
                 case EntityType.Player:

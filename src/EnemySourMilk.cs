@@ -104,7 +104,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = BoundingRectangle;
-            double millisecondsSinceLastFrame = gameTime.ElapsedGameTime.TotalMilliseconds;
 
             switch (other.EntityType)
             {

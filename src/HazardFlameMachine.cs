@@ -81,8 +81,6 @@ namespace BananaSplit
         {
             Rectangle bounds = BoundingRectangle;
 
-            double ms = gameTime.ElapsedGameTime.TotalMilliseconds;
-
             switch (other.EntityType)
             {
                 //Check collision with the player

@@ -33,8 +33,6 @@ namespace BananaSplit
 
         public override void Update(GameTime gameTime)
         {
-            float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             base.Update(gameTime);
 
         }
@@ -47,7 +45,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = BoundingRectangle;
-            double millisecondsSinceLastFrame = gameTime.ElapsedGameTime.TotalMilliseconds;
 
             // Only the player is checked; other entity types pass through.
             switch (other.EntityType)

@@ -29,7 +29,6 @@ namespace BananaSplit
 
         public override void Update(GameTime gameTime)
         {
-            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
             base.Update(gameTime);
         }
 
@@ -41,7 +40,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = this.BoundingRectangle;
-            double elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
             switch (other.EntityType)
             {
                 case EntityType.Player:

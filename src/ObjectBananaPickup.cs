@@ -54,7 +54,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle platformBounds = this.BoundingRectangle;
-            double millis = gameTime.ElapsedGameTime.TotalMilliseconds;
 
             switch (other.EntityType)
             {

@@ -59,7 +59,6 @@ namespace BananaSplit
             if (!HasHitExit)
             {
                 Rectangle bounds = this.BoundingRectangle;
-                double elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
                 switch (other.EntityType)
                 {
                     case EntityType.Player:

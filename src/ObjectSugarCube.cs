@@ -76,7 +76,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = this.BoundingRectangle;
-            double elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
             // Reset on every collision call. This means the value reflects only the most recent
             // entity checked this frame.
             isOnCube = false;

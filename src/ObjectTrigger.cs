@@ -118,7 +118,6 @@ namespace BananaSplit
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
             Rectangle bounds = BoundingRectangle;
-            double elapsedTime = gameTime.ElapsedGameTime.TotalMilliseconds;
 
             switch (other.EntityType)
             {

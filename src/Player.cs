@@ -799,7 +799,6 @@ namespace BananaSplit
                 isOnObject = false;
                 bool previouslyOnGround = false;
                 Rectangle playerBounds = BoundingRectangle;
-                double millis = gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 switch (other.EntityType)
                 {
