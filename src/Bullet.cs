@@ -22,10 +22,8 @@ namespace BananaSplit
         {
             get
             {
-                int left = 0;
-                int top = 0;
-                left = (int)Math.Round(Position.X);
-                top = (int)Math.Round(Position.Y);
+                int left = (int)Math.Round(Position.X);
+                int top = (int)Math.Round(Position.Y);
 
                 return new Rectangle(left, top, localBounds.Width, localBounds.Height);
             }
@@ -55,9 +53,9 @@ namespace BananaSplit
 
         public void Initialise(Vector2 position, float direction)
         {
-            int width = (int)16;
+            int width = 16;
             int left = (int)position.X;
-            int height = (int)16;
+            int height = 16;
             int top = (int)position.Y;
             localBounds = new Rectangle(left, top, width, height);
 
@@ -73,8 +71,7 @@ namespace BananaSplit
 
         public override void Update(GameTime gameTime)
         {
-            float elapsed;
-            elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // Speed is 256 units per second scaled by frame time, with no vertical motion.
             velocity.X = faceDirection * MoveSpeed * elapsed;
@@ -112,12 +109,12 @@ namespace BananaSplit
 
             Rectangle bounds = this.BoundingRectangle;
 
-            int leftTile = (int)Math.Floor((float)bounds.Left / (float)this.Level.GetTileSize().X);
+            int leftTile = (int)Math.Floor((float)bounds.Left / this.Level.GetTileSize().X);
             // Ceiling minus one gives the last tile the right edge actually covers. For example,
             // with 64 wide tiles, a right edge at 128 ends in tile 1, not tile 2.
-            int rightTile = (int)Math.Ceiling(((float)bounds.Right / (float)this.Level.GetTileSize().X)) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / (float)this.Level.GetTileSize().Y);
-            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / (float)this.Level.GetTileSize().Y)) - 1;
+            int rightTile = (int)Math.Ceiling(((float)bounds.Right / this.Level.GetTileSize().X)) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / this.Level.GetTileSize().Y);
+            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / this.Level.GetTileSize().Y)) - 1;
 
 
             // For each potentially colliding tile

@@ -188,9 +188,9 @@ namespace BananaSplit
                 // Holding A scrolls at 0.3 px/ms (300 px/s), six times the normal 0.05 px/ms (50
                 // px/s).
                 if (InputState.instance.IsPadButtonDown(PadButtons.A))
-                    creditPos -= (float)(ms * 0.3f);
+                    creditPos -= ms * 0.3f;
                 else
-                    creditPos -= (float)(ms * 0.05f);
+                    creditPos -= ms * 0.05f;
 
                 // At 50 px per line, -4850 puts about 97 lines above the start point; adding or
                 // removing credits means changing this limit.
@@ -211,7 +211,7 @@ namespace BananaSplit
                 }
                 else
                 {
-                    endAlpha += (float)ms * 0.1f;
+                    endAlpha += ms * 0.1f;
                 }
             }
 

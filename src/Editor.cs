@@ -350,11 +350,9 @@ namespace BananaSplit
         //text callback
         void TextCallback(IAsyncResult result)
         {
-            string returnValue = "";
-
             // An empty or cancelled (null) result is ignored. The trigger goes into both the live
             // level and the store, so it shows at once and is saved on S.
-            returnValue = Guide.EndShowKeyboardInput(result);
+            string returnValue = Guide.EndShowKeyboardInput(result);
 
             if (!string.IsNullOrEmpty(returnValue))
             {

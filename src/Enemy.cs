@@ -194,10 +194,10 @@ namespace BananaSplit
             Rectangle bounds = BoundingRectangle;
             // The tile range covers every tile the bounds touch; the Ceiling minus 1 leaves out a
             // tile merely touched on its edge.
-            int leftTile = (int)Math.Floor((float)bounds.Left / (float)(int)this.Level.GetTileSize().X);
-            int rightTile = (int)Math.Ceiling((float)bounds.Right / (float)(int)this.Level.GetTileSize().X) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / (float)(int)this.Level.GetTileSize().Y);
-            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / (float)(int)this.Level.GetTileSize().Y) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / this.Level.GetTileSize().X);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / this.Level.GetTileSize().X) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / this.Level.GetTileSize().Y);
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / this.Level.GetTileSize().Y) - 1;
 
             // Grounded state is worked out fresh each frame from the collisions below.
             isOnGround = false;

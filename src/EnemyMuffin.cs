@@ -42,8 +42,7 @@ namespace BananaSplit
 
         public override void Update(GameTime gameTime)
         {
-            float elapsed;
-            elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // One timer serves both phases and is reset to zero at each phase switch.
             waitTime += elapsed;

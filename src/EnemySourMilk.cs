@@ -50,7 +50,7 @@ namespace BananaSplit
 
             int tileX = (int)Math.Floor(posx / level.GetTileSize().X) - faceDirection;
             // The wall test reads the row above tileY; the ledge test reads row tileY itself.
-            int tileY = (int)Math.Floor((float)Position.Y / level.GetTileSize().Y);
+            int tileY = (int)Math.Floor(Position.Y / level.GetTileSize().Y);
 
             // While waiting it does not walk. When the wait runs out it turns and forgets any
             // object contact.

@@ -31,8 +31,7 @@ namespace BananaSplit
 
         public override void Update(GameTime gameTime)
         {
-            float elapsed;
-            elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             //obstacle management
             float enemyMidPos = Position.X + (localBounds.Width / 2) * faceDirection;

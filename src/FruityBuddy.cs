@@ -189,10 +189,10 @@ namespace BananaSplit
             Rectangle bounds = BoundingRectangle;
 
             //Check which tiles the bounding box overlaps
-            int leftTile = (int)Math.Floor((float)bounds.Left / (float)Level.GetTileSize().X);
-            int rightTile = (int)Math.Ceiling((float)bounds.Right / (float)Level.GetTileSize().X) - 1;
-            int topTile = (int)Math.Floor(((float)bounds.Top / (float)Level.GetTileSize().Y));
-            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / (float)Level.GetTileSize().Y) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Level.GetTileSize().X);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / Level.GetTileSize().X) - 1;
+            int topTile = (int)Math.Floor(((float)bounds.Top / Level.GetTileSize().Y));
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Level.GetTileSize().Y) - 1;
 
             //Reset flags
             isOnGround = false;

@@ -60,7 +60,7 @@ namespace BananaSplit
             this.font = this.Content.Load<SpriteFont>("Fonts/EditorFont");
 
             // The screen starts fully transparent.
-            this.colour = new Color(Convert.ToByte(255f), Convert.ToByte(255f), Convert.ToByte(255f), Convert.ToByte(0f));
+            this.colour = new Color(255, 255, 255, 0);
                                   
             base.Initialize();
         }

@@ -123,8 +123,8 @@ namespace BananaSplit
             {
                 if(playerPos.X < (215) || playerPos.X > (1065))
                 {
-                    detailsColour.A = Convert.ToByte(127);
-                    textColour.A = Convert.ToByte(127);
+                    detailsColour.A = 127;
+                    textColour.A = 127;
                 }
             }
 

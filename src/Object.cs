@@ -176,12 +176,12 @@ namespace BananaSplit
                 // Get the player's bounding rectangle and find neighboring tiles.
                 Rectangle bounds = BoundingRectangle;
 
-                int leftTile = (int)Math.Floor((float)bounds.Left / (int)this.Level.GetTileSize().X);
+                int leftTile = (int)Math.Floor((float)bounds.Left / this.Level.GetTileSize().X);
                 // Ceiling minus one leaves out the tile the right edge only touches: with 64-pixel
                 // tiles and Right = 128, rightTile is 1, not 2.
-                int rightTile = (int)Math.Ceiling(((float)bounds.Right / (int)this.Level.GetTileSize().X)) - 1;
-                int topTile = (int)Math.Floor((float)bounds.Top / (int)this.Level.GetTileSize().Y);
-                int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / (int)this.Level.GetTileSize().Y)) - 1;
+                int rightTile = (int)Math.Ceiling(((float)bounds.Right / this.Level.GetTileSize().X)) - 1;
+                int topTile = (int)Math.Floor((float)bounds.Top / this.Level.GetTileSize().Y);
+                int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / this.Level.GetTileSize().Y)) - 1;
 
                 // Reset flag to search for ground collision.
                 this.isOnGround = false;

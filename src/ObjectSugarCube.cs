@@ -30,8 +30,7 @@ namespace BananaSplit
         {
             this.idle = new Animation(this.Level.Content.Load<Texture2D>("Sprites/SugarCube/Sugar"), 64,60, 0.1f, false);
             this.Velocity = Vector2.Zero;
-            Texture2D particleTex;
-            particleTex = this.Level.Content.Load<Texture2D>("Sprites/Particles/Particle2");
+            Texture2D particleTex = this.Level.Content.Load<Texture2D>("Sprites/Particles/Particle2");
             pushEffect = new EffectSugarCubePush(particleTex);
             pushEffect.Initialise(1.00f);
 

@@ -93,7 +93,7 @@ namespace BananaSplit
                 if (currentSelection != EPauseMenuItems.Quit)
                 {
                     menuMove = SoundManager.instance.PlaySound("MenuMove");
-                    currentSelection = (EPauseMenuItems)(currentSelection + 1);
+                    currentSelection = currentSelection + 1;
                 }
                 else
                 {
@@ -106,7 +106,7 @@ namespace BananaSplit
                 if (currentSelection != EPauseMenuItems.Resume)
                 {
                     menuMove = SoundManager.instance.PlaySound("MenuMove");
-                    currentSelection = (EPauseMenuItems)currentSelection - 1;
+                    currentSelection = currentSelection - 1;
                 }
                 else
                 {

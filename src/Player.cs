@@ -715,10 +715,10 @@ namespace BananaSplit
             Rectangle bounds = BoundingRectangle;
             // Tile indices cover every tile the box overlaps. The -1 on Ceiling stops a box that
             // ends exactly on a tile edge from taking in the next tile.
-            int leftTile = (int)Math.Floor((float)bounds.Left / (float)Level.GetTileSize().X);
-            int rightTile = (int)Math.Ceiling((float)bounds.Right / (float)Level.GetTileSize().X) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / (float)Level.GetTileSize().Y);
-            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / (float)Level.GetTileSize().Y) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Level.GetTileSize().X);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / Level.GetTileSize().X) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Level.GetTileSize().Y);
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Level.GetTileSize().Y) - 1;
 
             // Reset flag to search for ground collision.
             isOnGround = false;
@@ -805,8 +805,7 @@ namespace BananaSplit
                     case EntityType.Hazard:
                         break;
                     case EntityType.Enemy:
-                        Enemy enemy;
-                        enemy = (Enemy)other;
+                        Enemy enemy = (Enemy)other;
 
                         // Determine collision depth (with direction) and magnitude.
                         Vector2 depth = RectangleExtensions.GetIntersectionDepth(playerBounds, enemy.BoundingRectangle);
