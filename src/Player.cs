@@ -155,7 +155,7 @@ namespace BananaSplit
 
             // Width is 38, height 90. Initialise reads these back as frame dimensions and as
             // localBounds.
-            size.X = 38 * 1;
+            size.X = 38;
             size.Y = 90;
             faceDirection = dir;
             
@@ -172,23 +172,22 @@ namespace BananaSplit
         /// </summary>
         public void Initialise()
         {
-            // h holds size.X and w holds size.Y; they go into the Animation frame-size arguments
-            // and localBounds in that order.
-            int h = (int)size.X;
-            int w = (int)size.Y;
+            // The frame size of most animations, and the size of localBounds.
+            int width = (int)size.X;
+            int height = (int)size.Y;
             // Load animated textures.
-            idleAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerIdle"), h, w, 0.1f, true);
-            moveAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerWalk"), h, w, 0.1f, true);
-            jumpAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerJump"), 54*1, w, 0.1f, false);
-            celebrationAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerCelebration"), h, w, 0.1f, false);
-            pushAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerPush"), 1 * 75, w, 0.1f, true);
-            dieAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerDeath"), 1 * 90, w, 0.1f, false);
+            idleAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerIdle"), width, height, 0.1f, true);
+            moveAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerWalk"), width, height, 0.1f, true);
+            jumpAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerJump"), 54, height, 0.1f, false);
+            celebrationAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerCelebration"), width, height, 0.1f, false);
+            pushAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerPush"), 75, height, 0.1f, true);
+            dieAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerDeath"), 90, height, 0.1f, false);
 
-            resetAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerReset"), h, w, 0.1f, false);
-            vanishAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerTeleport"), h, w, 0.1f, false);
+            resetAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerReset"), width, height, 0.1f, false);
+            vanishAnimation = new Animation(level.Content.Load<Texture2D>("Sprites/Player/PlayerTeleport"), width, height, 0.1f, false);
             // Only Width and Height are read by BoundingRectangle. X and Y also offset the box,
             // and they hold the position at load time.
-            localBounds = new Rectangle((int)position.X, (int)position.Y, 1*h, 1*w);
+            localBounds = new Rectangle((int)position.X, (int)position.Y, width, height);
 
             // Initialise effect
             landEffect = new EffectLand(level.Content.Load<Texture2D>("Sprites/Particles/Particle2"));
@@ -306,18 +305,18 @@ namespace BananaSplit
                                 {
                                     // The push sprite frame is 75 wide; the hitbox is widened to
                                     // 73 so the box reaches the block.
-                                    localBounds.Width = (int)(1*73);
+                                    localBounds.Width = 73;
                                     animManager.PlayAnimation(pushAnimation);
                                 }
                                 else
                                 {
-                                    localBounds.Width = (int)(1 * size.X);
+                                    localBounds.Width = (int)size.X;
                                     animManager.PlayAnimation(moveAnimation);
                                 }
                             }
                             else
                             {
-                                localBounds.Width = (int)(1 * size.X);
+                                localBounds.Width = (int)size.X;
                                 animManager.PlayAnimation(idleAnimation);
 
                             }
@@ -480,7 +479,7 @@ namespace BananaSplit
 
                 // Stick input below half deflection counts as zero. The D-pad overrides the stick
                 // with full -1 or 1.
-                movement = inputState.GetAnalogueStick(PadButtons.LeftStick).X * 1.0f;
+                movement = inputState.GetAnalogueStick(PadButtons.LeftStick).X;
 
                 if (Math.Abs(movement) < 0.5)
                     movement = 0;
@@ -638,7 +637,7 @@ namespace BananaSplit
 
             if (isJumping && enableDoubleJump == false)
             {
-                localBounds.Width = 1 * (int)size.X;
+                localBounds.Width = (int)size.X;
 
                 // While jumpTime is above 0, a jump in progress keeps going even after leaving the
                 // ground.
