@@ -172,12 +172,12 @@ namespace BananaSplit
                     previousBottom = bounds.Bottom;
                     break;
                 case EntityType.Object:
-                    Object other2 = (Object)other;
+                    Object obj = (Object)other;
 
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, other2.BoundingRectangle);
+                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
 
                     // Bananas do not stop bullets, but every other object does.
-                    if (other2.GetObjectType() != ObjectType.Banana)
+                    if (obj.GetObjectType() != ObjectType.Banana)
                     {
                         if (depth2 != Vector2.Zero)
                         {

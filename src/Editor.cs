@@ -368,10 +368,10 @@ namespace BananaSplit
             string levelPath = string.Format("Levels/{0}.lvl", this.levelIndex += 1);
             levelPath = Path.Combine(StorageContainer.TitleLocation, "Content/" + levelPath);
 
-            string levelPath2 = string.Format("Levels/Images/{0}.xnb", this.levelIndex);
-            levelPath2 = Path.Combine(StorageContainer.TitleLocation, "Content/" + levelPath2);
+            string imagePath = string.Format("Levels/Images/{0}.xnb", this.levelIndex);
+            imagePath = Path.Combine(StorageContainer.TitleLocation, "Content/" + imagePath);
 
-            if (!File.Exists(levelPath2))
+            if (!File.Exists(imagePath))
             {
                 // Reset back to all levels complete
                 this.levelIndex -= 1;
@@ -402,10 +402,10 @@ namespace BananaSplit
             string levelPath = string.Format("Levels/{0}.lvl", this.levelIndex -= 1);
             levelPath = Path.Combine(StorageContainer.TitleLocation, "Content/" + levelPath);
 
-            string levelPath2 = string.Format("Levels/Images/{0}.xnb", this.levelIndex);
-            levelPath2 = Path.Combine(StorageContainer.TitleLocation, "Content/" + levelPath2);
+            string imagePath = string.Format("Levels/Images/{0}.xnb", this.levelIndex);
+            imagePath = Path.Combine(StorageContainer.TitleLocation, "Content/" + imagePath);
 
-            if (!File.Exists(levelPath2))
+            if (!File.Exists(imagePath))
             {
                 // Reset back to all levels complete
                 this.levelIndex += 1;

@@ -124,8 +124,8 @@ namespace BananaSplit
                     previousBottom = bounds.Bottom;
                     break;
                 case EntityType.Object:
-                    Object other2 = (Object)other;
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, other2.BoundingRectangle);
+                    Object obj = (Object)other;
+                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
                     if (depth2 != Vector2.Zero)
                     {
                         float absoluteDepthX = Math.Abs(depth2.X);
@@ -134,7 +134,7 @@ namespace BananaSplit
                         {
                             collision = true;
                             this.Position = new Vector2(Position.X + depth2.X, Position.Y);
-                            other2.stopMoving = true;
+                            obj.stopMoving = true;
 
                             bounds = BoundingRectangle;
                         }

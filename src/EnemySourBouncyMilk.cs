@@ -174,15 +174,15 @@ namespace BananaSplit
         /// <param name="gameTime">The game time.</param>
         public override void HandleEntityCollisions( Entity other, GameTime gameTime )
         {
-            //Retrieve the platform rectangle.
-            Rectangle platformRect = BoundingRectangle;
+            //Retrieve the bounding rectangle.
+            Rectangle bounds = BoundingRectangle;
 
             //If the other is a player.
             if (other.EntityType == EntityType.Player)
             {
                 Player player = (Player)other;
 
-                Vector2 depth = platformRect.GetIntersectionDepth( player.BoundingRectangle );
+                Vector2 depth = bounds.GetIntersectionDepth( player.BoundingRectangle );
                 //If offset to the player sprite isn't 0.
                 if (depth != Vector2.Zero)
                 {
@@ -196,7 +196,7 @@ namespace BananaSplit
                         player.Die();
                     }
                 }
-                previousBottom = platformRect.Bottom;
+                previousBottom = bounds.Bottom;
             }
                 //If the other is a box.
             else if (other.EntityType == EntityType.Object)
@@ -204,7 +204,7 @@ namespace BananaSplit
                 Object obj = (Object)other;
 
                 //Get the intersection depth.
-                Vector2 depth = platformRect.GetIntersectionDepth( obj.BoundingRectangle );
+                Vector2 depth = bounds.GetIntersectionDepth( obj.BoundingRectangle );
 
                 //If offset to the movable tile isn't 0.
                 if (depth != Vector2.Zero)
@@ -224,7 +224,7 @@ namespace BananaSplit
                         obj.stopMoving = true;
                         // The rectangle is re-read after moving so later checks use the corrected
                         // position.
-                        platformRect = BoundingRectangle;
+                        bounds = BoundingRectangle;
                     }
                     else
                         collision = false;

@@ -114,9 +114,9 @@ namespace BananaSplit
                     break;
                 case EntityType.Object:
 
-                    Object other2 = (Object)other;
+                    Object obj = (Object)other;
 
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, other2.BoundingRectangle);
+                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
                     if (depth2 != Vector2.Zero)
                     {
                         float absoluteDepthX = Math.Abs(depth2.X);
@@ -127,7 +127,7 @@ namespace BananaSplit
                         {
                             collision = true;
                             this.Position = new Vector2(Position.X + depth2.X, Position.Y);
-                            other2.stopMoving = true;
+                            obj.stopMoving = true;
 
                             bounds = BoundingRectangle;
                         }

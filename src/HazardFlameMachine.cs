@@ -41,14 +41,13 @@ namespace BananaSplit
         }
         public override void Update(GameTime gameTime)
         {
-            // Despite the name this is in seconds; waitTime and the 2-second fire length are in
-            // seconds too.
-            float ms = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            // Seconds, as are waitTime and the 2-second fire length.
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (!firing)
-                time += ms;
+                time += elapsed;
             else
-                fireTime += ms;
+                fireTime += elapsed;
 
             // Once the wait passes, both timers restart and the flame stays on until fireTime
             // exceeds 2 seconds.

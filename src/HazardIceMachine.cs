@@ -43,15 +43,15 @@ namespace BananaSplit
         //Update animation position
         public override void Update(GameTime gameTime)
         {
-            float tim = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (!firing)
             {
-                time += tim;
+                time += elapsed;
             }
             else
             {
-                fireTime += tim;
+                fireTime += elapsed;
             }
 
             // The wait counter only advances while idle, so the cycle is 5 s idle then 2 s firing.
@@ -79,10 +79,10 @@ namespace BananaSplit
         }
 
         //Render animation at position
-        public override void Draw(GameTime gametime, SpriteBatch spriteBatch)
+        public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            base.Draw(gametime, spriteBatch);
-            fireEffect.Render(gametime, spriteBatch);
+            base.Draw(gameTime, spriteBatch);
+            fireEffect.Render(gameTime, spriteBatch);
         }
         #endregion
 

@@ -339,9 +339,9 @@ namespace BananaSplit
             settings.IgnoreWhitespace = true;
             settings.IgnoreComments = true;
 
-            String path2 = Path.Combine(StorageContainer.TitleLocation, "Content/Levels/Triggers.xml");
+            String triggersPath = Path.Combine(StorageContainer.TitleLocation, "Content/Levels/Triggers.xml");
 
-            reader = XmlReader.Create(path2, settings);
+            reader = XmlReader.Create(triggersPath, settings);
 
             //Create a dom
             XmlDocument dom = new XmlDocument();

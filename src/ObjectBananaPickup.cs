@@ -53,14 +53,14 @@ namespace BananaSplit
         /// </summary>
         public override void HandleEntityCollisions(Entity other, GameTime gameTime)
         {
-            Rectangle platformBounds = this.BoundingRectangle;
+            Rectangle bounds = this.BoundingRectangle;
 
             switch (other.EntityType)
             {
                 case EntityType.Player:
                     Player player = (Player)other;
                     // Determine collision depth (with direction) and magnitude.
-                    Vector2 depth = RectangleExtensions.GetIntersectionDepth(platformBounds, player.BoundingRectangle);
+                    Vector2 depth = RectangleExtensions.GetIntersectionDepth(bounds, player.BoundingRectangle);
                     // collected stops the count, sound and effect from firing again on later
                     // frames of the same overlap.
                     if (depth != Vector2.Zero && !collected)
@@ -72,7 +72,7 @@ namespace BananaSplit
                     }
 
                     // Save the new bounds bottom.
-                    previousBottom = platformBounds.Bottom;
+                    previousBottom = bounds.Bottom;
                     break;
             }
         }

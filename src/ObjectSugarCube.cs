@@ -189,14 +189,14 @@ namespace BananaSplit
                     break;
 
                 case EntityType.Object:
-                    Object thing = (Object)other;
+                    Object obj = (Object)other;
 
-                    if (thing.GetObjectType() == ObjectType.SugarCube)
+                    if (obj.GetObjectType() == ObjectType.SugarCube)
                     {
                         #region Sugar cube collision
 
-                        Rectangle bounds3 = thing.BoundingRectangle;
-                        Vector2 depth3 = RectangleExtensions.GetIntersectionDepth(bounds, bounds3);
+                        Rectangle objBounds = obj.BoundingRectangle;
+                        Vector2 depth3 = RectangleExtensions.GetIntersectionDepth(bounds, objBounds);
                         if (depth3 != Vector2.Zero)
                         {
                             float absoluteDepthX3 = Math.Abs(depth3.X);
@@ -205,7 +205,7 @@ namespace BananaSplit
                             {
                                 // This cube counts as resting on the other only if its bottom was
                                 // below the other's top last frame.
-                                if (previousBottom > bounds3.Top)
+                                if (previousBottom > objBounds.Top)
                                 {
                                     isOnCube = true;
                                     this.isColliding = true;

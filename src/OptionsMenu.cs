@@ -58,7 +58,7 @@ namespace BananaSplit
         float sfxVolume = 1.0f, musicVolume = 1.0f;
 
         // Measure strings (for aligning centre)
-        private Vector2 redTextSize, sfxTextSize, musicTextSize, mainTextSize;
+        private Vector2 screenTextSize, sfxTextSize, musicTextSize, mainTextSize;
 
         public OptionsMenu(Game game, GameServiceContainer serv) : base(game)
         {
@@ -77,7 +77,7 @@ namespace BananaSplit
             font = Content.Load<SpriteFont>("Fonts/TitleScreenFont");
 
             // Measured once so Draw can centre each label on x 640 without measuring every frame.
-            redTextSize             = font.MeasureString("Screen Size");
+            screenTextSize             = font.MeasureString("Screen Size");
             sfxTextSize             = font.MeasureString("SFX Volume");
             musicTextSize           = font.MeasureString("Music Volume");
             mainTextSize            = font.MeasureString("Main Menu");
@@ -285,7 +285,7 @@ namespace BananaSplit
         {
             sb.Draw(bgImage, new Vector2(0, 0), Color.White);
 
-            sb.DrawString(font, "Screen Size",          new Vector2(640, 500) - redTextSize / 2, Color.Black);
+            sb.DrawString(font, "Screen Size",          new Vector2(640, 500) - screenTextSize / 2, Color.Black);
             sb.DrawString(font, "SFX Volume",           new Vector2(640, 550) - sfxTextSize / 2, Color.Black);
             sb.DrawString(font, "Music Volume",         new Vector2(640, 600) - musicTextSize / 2, Color.Black);
             sb.DrawString(font, "Main Menu",            new Vector2(640, 650) - mainTextSize / 2, Color.Black);

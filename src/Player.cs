@@ -861,13 +861,13 @@ namespace BananaSplit
                             // itself.
                             obj.stopMoving = false;
                             // Determine collision depth (with direction) and magnitude.
-                            Vector2 depthg = RectangleExtensions.GetIntersectionDepth(playerBounds, obj.BoundingRectangle);
+                            Vector2 cubeDepth = RectangleExtensions.GetIntersectionDepth(playerBounds, obj.BoundingRectangle);
 
-                            if (depthg != Vector2.Zero)
+                            if (cubeDepth != Vector2.Zero)
                             {
 
-                                float absDepthX = Math.Abs(depthg.X);
-                                float absDepthY = Math.Abs(depthg.Y);
+                                float absDepthX = Math.Abs(cubeDepth.X);
+                                float absDepthY = Math.Abs(cubeDepth.Y);
 
                                 // Resolve the collision along the shallow axis.
                                 if (absDepthY > absDepthX)
@@ -878,7 +878,7 @@ namespace BananaSplit
                                     {
                                         inputState.SetRumble(0.05f, 0.1f, 0.1f);
                                         isPushing = true;
-                                        Position = new Vector2(Position.X + depthg.X, Position.Y);
+                                        Position = new Vector2(Position.X + cubeDepth.X, Position.Y);
                                         playerBounds = BoundingRectangle;
                                     }
                                 }
@@ -894,7 +894,7 @@ namespace BananaSplit
 
                                     if (IsOnObject)
                                     {
-                                        Position = new Vector2(Position.X, Position.Y + depthg.Y);
+                                        Position = new Vector2(Position.X, Position.Y + cubeDepth.Y);
                                         playerBounds = BoundingRectangle;
                                     }
                                 }

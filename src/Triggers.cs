@@ -54,10 +54,10 @@ namespace BananaSplit
             {
                 // A missing level attribute gives null, and Convert.ToInt32 turns that into 0, so
                 // such a trigger lands in level 0.
-                int lvl = Convert.ToInt32(node.GetAttribute("level"));
-                string t = "";
-                int xx = 0;
-                int yy = 0;
+                int levelIndex = Convert.ToInt32(node.GetAttribute("level"));
+                string text = "";
+                int x = 0;
+                int y = 0;
 
                 // Casting every child to XmlElement works only because whitespace and comments are
                 // ignored; any other kind of node throws.
@@ -65,8 +65,8 @@ namespace BananaSplit
                 {
                     if (n.Name == "pos")
                     {
-                        xx = Convert.ToInt32(n.GetAttribute("x"));
-                        yy = Convert.ToInt32(n.GetAttribute("y"));
+                        x = Convert.ToInt32(n.GetAttribute("x"));
+                        y = Convert.ToInt32(n.GetAttribute("y"));
                     }
                     else if (n.Name == "text")
                     {
@@ -76,13 +76,13 @@ namespace BananaSplit
                             {
                                 // If there are several text nodes only the last one is kept; a
                                 // missing text element leaves the message empty.
-                                t = txtNode.Value;
+                                text = txtNode.Value;
                             }
                         }
                     }
                 }
 
-                AddTrigger(xx, yy, t, lvl);
+                AddTrigger(x, y, text, levelIndex);
             }
             
             reader.Close();
@@ -91,8 +91,8 @@ namespace BananaSplit
 
         public void AddTrigger(int x, int y, string text, int levelIndex)
         {
-            Trig _lvl = new Trig(x, y, text, levelIndex);
-            triggerList.Add(_lvl);
+            Trig trigger = new Trig(x, y, text, levelIndex);
+            triggerList.Add(trigger);
         }
 
 
