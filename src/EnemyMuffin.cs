@@ -50,7 +50,7 @@ namespace BananaSplit
             if (!shooting)
             {
                 animManager.PlayAnimation(idleAnimation);
-                if (waitTime >= 2f)
+                if (waitTime >= MaxWaitTime)
                 {
                     shooting = true;
                     waitTime = 0f;

@@ -114,19 +114,19 @@ namespace BananaSplit
                     {
                         //Execute a wait.
                         animManager.PlayAnimation(idleAnimation);
-                        waitTime = 2.0f;
+                        waitTime = MaxWaitTime;
                     }
                     else if (!level.GetCollision(groundPosX + faceDirection, groundPosY))
                     {
                         //Execute a wait.
                         animManager.PlayAnimation(idleAnimation);
-                        waitTime = 2.0f;
+                        waitTime = MaxWaitTime;
                     }
                     else if (collision)
                     {
                         //Execute a wait.
                         animManager.PlayAnimation(idleAnimation);
-                        waitTime = 2.0f;
+                        waitTime = MaxWaitTime;
                     }
                     else
                     {
@@ -134,7 +134,7 @@ namespace BananaSplit
                         animManager.PlayAnimation(moveAnimation);
                         // Moves 128 pixels per second, scaled by frame time so speed does not
                         // depend on frame rate.
-                        velocity.X = faceDirection * 128 * elapsed;
+                        velocity.X = faceDirection * MoveSpeed * elapsed;
                         position += velocity;
                     }
                     break;

@@ -70,7 +70,7 @@ namespace BananaSplit
                 // Starts a two-second pause. The turn happens when the pause counts down, not
                 // here.
                 animManager.PlayAnimation(idleAnimation);
-                waitTime = 2.0f; // So long before turning around
+                waitTime = MaxWaitTime; // So long before turning around
             }
             else
             {
@@ -80,7 +80,7 @@ namespace BananaSplit
                 // velocity.X holds a per-frame step of 128 pixels per second scaled by deltaTime,
                 // about 2.1 pixels at 60 frames per second. That is why it is added below without
                 // scaling again; velocity.Y is added as well.
-                velocity.X = faceDirection * 128 * deltaTime;
+                velocity.X = faceDirection * MoveSpeed * deltaTime;
 
                 position = position + velocity;
             }

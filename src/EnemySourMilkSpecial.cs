@@ -64,7 +64,7 @@ namespace BananaSplit
                     || collision)
                 {
                     animManager.PlayAnimation(idleAnimation);
-                    waitTime = 2.0f;
+                    waitTime = MaxWaitTime;
 
                 } //end if obstacle in front of him
 
@@ -73,7 +73,7 @@ namespace BananaSplit
                     animManager.PlayAnimation(moveAnimation);
                     // Speed is 128 units per second scaled by frame time. For example, at 1/60 s
                     // this is about 2.13 per frame.
-                    velocity.X = faceDirection * 128.0f * elapsed;
+                    velocity.X = faceDirection * MoveSpeed * elapsed;
                     position += velocity;
                 }
             }

@@ -145,8 +145,8 @@ namespace BananaSplit
             if (!isOnGround)
             {
                 // Gravity only acts while airborne, as decided by the previous frame's tile pass.
-                // Vertical speed is kept between 600 upwards and MaxFallSpeed downwards.
-                velocity.Y = MathHelper.Clamp(velocity.Y + GravityAcceleration * deltaTime, -600, MaxFallSpeed);
+                // Vertical speed is kept within MaxFallSpeed either way.
+                velocity.Y = MathHelper.Clamp(velocity.Y + GravityAcceleration * deltaTime, -MaxFallSpeed, MaxFallSpeed);
             }
 
             Position += velocity * deltaTime;

@@ -90,19 +90,17 @@ namespace BananaSplit
                     levelBG = content.Load<Texture2D>("Levels/Images/Backgrounds/Rescue");
                     break;
                 default:
-                    // These bounds use the tile constants as numbers (10 and 32), so changing tile
-                    // or tileset sizes would shift the zone ranges. An index above 54 matches no
-                    // branch, and levelBG stays null.
-                    if(levelIndex < tilesetSizeX)
+                    // An index above 54 matches no branch, and levelBG stays null.
+                    if(levelIndex < 10)
                     levelBG = content.Load<Texture2D>("Levels/Images/Backgrounds/Zone1");
 
-                    else if(levelIndex > tilesetSizeX && levelIndex < 21)
+                    else if(levelIndex > 10 && levelIndex < 21)
                     levelBG = content.Load<Texture2D>("Levels/Images/Backgrounds/Zone2");
 
-                    else if(levelIndex > 21 && levelIndex < tileSizeX)
+                    else if(levelIndex > 21 && levelIndex < 32)
                     levelBG = content.Load<Texture2D>("Levels/Images/Backgrounds/Zone3");
 
-                    else if(levelIndex > tileSizeX && levelIndex < 43)
+                    else if(levelIndex > 32 && levelIndex < 43)
                     levelBG = content.Load<Texture2D>("Levels/Images/Backgrounds/Zone4");
 
                     else if(levelIndex > 43 && levelIndex < 54)
@@ -615,7 +613,7 @@ namespace BananaSplit
         public bool GetCollision(int x, int y)
         {
             // Cells outside the 40x24 grid count as solid, so entities cannot move off the map.
-            if(x < 0 || y < 0 || x >= 40 || y >= 24)
+            if(x < 0 || y < 0 || x >= LevelWidth || y >= LevelHeight)
             {
                 return true;
             }

@@ -118,7 +118,7 @@ namespace BananaSplit
             {
                 // Base velocity is a combination of horizontal movement control and
                 // acceleration downward due to gravity.
-                this.velocity.Y = MathHelper.Clamp(this.velocity.Y + GravityAcceleration * elapsed, -600, MaxFallSpeed);
+                this.velocity.Y = MathHelper.Clamp(this.velocity.Y + GravityAcceleration * elapsed, -MaxFallSpeed, MaxFallSpeed);
             }
 
             // Apply velocity.
