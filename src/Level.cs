@@ -428,7 +428,7 @@ namespace BananaSplit
                 }
             }
             // Records are then written grouped by kind: hazards, objects, enemies, buddies, and
-            // finally the player. This is not the original load order.
+            // finally the player, whatever order the file was loaded in.
             fileWriter.Write(i);
 
             //Save Hazards

@@ -6,7 +6,7 @@ namespace BananaSplit
     public enum EMenuItems
     {
         /// <summary>
-        /// Main menu entries; the order likely matches the menu's selection index.
+        /// Main menu entries, in menu order.
         /// </summary>
         Start,
         LevelSelect,
