@@ -174,12 +174,12 @@ namespace BananaSplit
                 case EntityType.Object:
                     Object obj = (Object)other;
 
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
+                    Vector2 objDepth = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
 
                     // Bananas do not stop bullets, but every other object does.
                     if (obj.GetObjectType() != ObjectType.Banana)
                     {
-                        if (depth2 != Vector2.Zero)
+                        if (objDepth != Vector2.Zero)
                         {
                             Die();
                         }

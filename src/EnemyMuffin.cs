@@ -125,15 +125,15 @@ namespace BananaSplit
                     break;
                 case EntityType.Object:
                     Object obj = (Object)other;
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
-                    if (depth2 != Vector2.Zero)
+                    Vector2 objDepth = RectangleExtensions.GetIntersectionDepth(bounds, obj.BoundingRectangle);
+                    if (objDepth != Vector2.Zero)
                     {
-                        float absoluteDepthX = Math.Abs(depth2.X);
-                        float absoluteDepthY = Math.Abs(depth2.Y);
+                        float absoluteDepthX = Math.Abs(objDepth.X);
+                        float absoluteDepthY = Math.Abs(objDepth.Y);
                         if (absoluteDepthY > absoluteDepthX)
                         {
                             collision = true;
-                            this.Position = new Vector2(Position.X + depth2.X, Position.Y);
+                            this.Position = new Vector2(Position.X + objDepth.X, Position.Y);
                             obj.stopMoving = true;
 
                             bounds = BoundingRectangle;

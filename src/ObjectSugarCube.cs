@@ -166,19 +166,19 @@ namespace BananaSplit
 
                 case EntityType.Enemy:
                     Enemy enemy = (Enemy)other;
-                    Vector2 depth2 = RectangleExtensions.GetIntersectionDepth(bounds, enemy.BoundingRectangle);
-                    if (depth2 != Vector2.Zero)
+                    Vector2 enemyDepth = RectangleExtensions.GetIntersectionDepth(bounds, enemy.BoundingRectangle);
+                    if (enemyDepth != Vector2.Zero)
                     {
-                        float absoluteDepthX2 = Math.Abs(depth2.X);
-                        float absoluteDepthY2 = Math.Abs(depth2.Y);
+                        float absDepthX = Math.Abs(enemyDepth.X);
+                        float absDepthY = Math.Abs(enemyDepth.Y);
                         // A mostly sideways overlap with an enemy kills the enemy.
-                        if (absoluteDepthY2 < absoluteDepthX2)
+                        if (absDepthY < absDepthX)
                         {
                             // kill
                             enemy.Die();
 
                         }
-                        else if (absoluteDepthY2 > absoluteDepthX2 && absoluteDepthY2 > 5)
+                        else if (absDepthY > absDepthX && absDepthY > 5)
                         {
                             //count as hit
                             stopMoving = true;
@@ -196,12 +196,12 @@ namespace BananaSplit
                         #region Sugar cube collision
 
                         Rectangle objBounds = obj.BoundingRectangle;
-                        Vector2 depth3 = RectangleExtensions.GetIntersectionDepth(bounds, objBounds);
-                        if (depth3 != Vector2.Zero)
+                        Vector2 cubeDepth = RectangleExtensions.GetIntersectionDepth(bounds, objBounds);
+                        if (cubeDepth != Vector2.Zero)
                         {
-                            float absoluteDepthX3 = Math.Abs(depth3.X);
-                            float absoluteDepthY3 = Math.Abs(depth3.Y);
-                            if (absoluteDepthY3 < absoluteDepthX3)
+                            float absDepthX = Math.Abs(cubeDepth.X);
+                            float absDepthY = Math.Abs(cubeDepth.Y);
+                            if (absDepthY < absDepthX)
                             {
                                 // This cube counts as resting on the other only if its bottom was
                                 // below the other's top last frame.
