@@ -77,7 +77,7 @@ namespace BananaSplit
             font = Content.Load<SpriteFont>("Fonts/TitleScreenFont");
 
             // Measured once so Draw can centre each label on x 640 without measuring every frame.
-            screenTextSize             = font.MeasureString("Screen Size");
+            screenTextSize          = font.MeasureString("Screen Size");
             sfxTextSize             = font.MeasureString("SFX Volume");
             musicTextSize           = font.MeasureString("Music Volume");
             mainTextSize            = font.MeasureString("Main Menu");
